@@ -433,7 +433,6 @@ namespace orderprinter
             yPos+=yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos, true);
 
-            g.Dispose();
         }
 
 
@@ -732,7 +731,6 @@ namespace orderprinter
             }
             yPos += yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos, true);
-            g.Dispose();
         }//endprintreceipt
 
         /// <summary>
@@ -905,7 +903,6 @@ namespace orderprinter
             yPos += yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos,true);
  
-            g.Dispose();
         }
 
         /// <summary>
@@ -1010,7 +1007,6 @@ namespace orderprinter
             yPos += yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos, true);
 
-            g.Dispose();
         }
 
         /// <summary>

@@ -234,6 +234,7 @@ namespace orderprinter
             label1.Text = "Connected.";
             BackgroundImage = null;
             this.Text = "Jalnoto Order System";
+            GeckoBrowser.DocumentTitleChanged -= new EventHandler(GeckoBrowser_DocumentTitleChanged);
             GeckoBrowser.DocumentTitleChanged += new EventHandler(GeckoBrowser_DocumentTitleChanged);
             if (CNN.AutoCloseOpen == "1") GeckoBrowser.Navigate("JavaScript:void(set_auto_open())");
             if (CNN.ViewInClient == "1") GeckoBrowser.Navigate("JavaScript:void(set_view_client())");
@@ -324,7 +325,7 @@ namespace orderprinter
 
                 // The Gecko runtime is loaded from a "xulrunner" folder beside the executable.
                 // Xpcom.Initialize must run before any GeckoWebBrowser is created.
-                int topPos = Application.ExecutablePath.LastIndexOf("\\");
+                int topPos = Application.ExecutablePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 string APPPath = Application.ExecutablePath.Substring(0, topPos);
                 string xulPath = APPPath + "\\xulrunner";
                 Xpcom.Initialize(xulPath);

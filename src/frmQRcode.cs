@@ -101,7 +101,6 @@ namespace orderprinter
             g.DrawString(pt, printFont, Brushes.Black, printArea, format);
             printArea = new RectangleF(0, image.Height + printFont.Height + 10, image.Width, image.Height + printFont.Height + printFont.Height);
             g.DrawString(". ", printFont, Brushes.Black, printArea);
-            g.Dispose();
         }
 
         private readonly string lang = "0";
