@@ -21,7 +21,7 @@ namespace orderprinter.Tests
     public class Shell : IDisposable
     {
         private static readonly string pdf = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
-        private readonly string site = Path.Combine(Path.GetTempPath(), "orderprinter-site");
+        public readonly string Site = new Uri(Path.Combine(Path.GetTempPath(), "orderprinter-tests-site")).AbsoluteUri;
         // Mono reads App.config once and keeps it: the settings are changed in what it keeps.
         private static readonly AppSettingsSection config = ((Configuration)typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem")
             .GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(typeof(ConfigurationManager)
@@ -33,7 +33,7 @@ namespace orderprinter.Tests
 
         public Shell(params string[] settings)
         {
-            foreach (string s in defaults.Concat(new[] { "website=" + new Uri(site).AbsoluteUri }).Concat(settings))
+            foreach (string s in defaults.Concat(new[] { "website=" + Site }).Concat(settings))
             {
                 string[] kv = s.Split(new[] { '=' }, 2);
                 config.Settings[kv[0]].Value = kv[1];
@@ -41,7 +41,7 @@ namespace orderprinter.Tests
             string stubs = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site");
             foreach (string f in Directory.GetFiles(stubs, "*", SearchOption.AllDirectories))
             {
-                string to = site + f.Substring(stubs.Length);
+                string to = new Uri(Site).LocalPath + f.Substring(stubs.Length);
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
                 File.Copy(f, to, true);
             }
@@ -61,7 +61,7 @@ namespace orderprinter.Tests
         /// </summary>
         public void Signal(string title, string order = "", string page = "manage.php", GeckoWebBrowser browser = null)
         {
-            File.WriteAllText(Path.Combine(site, "order", "manage", page), "<html><head><title>" + WebUtility.HtmlEncode(title)
+            File.WriteAllText(new Uri(Site + "/order/manage/" + page).LocalPath, "<html><head><title>" + WebUtility.HtmlEncode(title)
                 + "</title></head><body><div id=\"order_json\">" + WebUtility.HtmlEncode(order) + "</div></body></html>");
             browser = browser ?? Browser;
             Assert(WaitFor(() => browser.DocumentTitle == title), "the page's title " + title);
@@ -88,7 +88,7 @@ namespace orderprinter.Tests
             return Directory.Exists(pdf) ? Directory.GetFiles(pdf, "*.pdf") : new string[0];
         }
 
-        private static string Run(string program, string arguments)
+        public static string Run(string program, string arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
             using (Process p = Process.Start(info))
@@ -100,13 +100,20 @@ namespace orderprinter.Tests
         }
 
         /// <summary>
-        /// The text of each PDF that CUPS-PDF wrote since the shell started, in the order of the jobs.
+        /// Each PDF that CUPS-PDF wrote since the shell started, in the order of the jobs.
+        /// </summary>
+        public string[] PrintedFiles()
+        {
+            WaitFor(() => Run("lpstat", "-o").Trim() == "", 60);
+            return Pdfs().Except(printedBefore).OrderBy(f => int.Parse(Regex.Match(f, @"job_(\d+)").Groups[1].Value)).ToArray();
+        }
+
+        /// <summary>
+        /// The text of each PDF printed since the shell started, its white space folded.
         /// </summary>
         public string[] Printed()
         {
-            WaitFor(() => Run("lpstat", "-o").Trim() == "", 60);
-            return Pdfs().Except(printedBefore).OrderBy(f => int.Parse(Regex.Match(f, @"job_(\d+)").Groups[1].Value))
-                .Select(f => Regex.Replace(Run("pdftotext", "-layout \"" + f + "\" -"), @"\s+", " ")).ToArray();
+            return PrintedFiles().Select(f => Regex.Replace(Run("pdftotext", "-layout \"" + f + "\" -"), @"\s+", " ")).ToArray();
         }
 
         public void Dispose()
