@@ -28,7 +28,7 @@ namespace orderprinter.Tests
         }
 
         [Theory]
-        [InlineData(10.5, false)]
+        [InlineData(13.5, false)]
         [InlineData(13, false)]
         [InlineData(12, true)]
         [InlineData(14, true)]
@@ -38,7 +38,7 @@ namespace orderprinter.Tests
             // 14.00 (the attribute counted per item) asks for the invoice.
             using (Shell shell = new Shell("UserName=bob"))
             {
-                shell.Signal("r`", Shell.Order(subtotal == 10.5 ? 13.5 : subtotal, "Pick up", "Cash", "", "", rice, soup));
+                shell.Signal("r`", Shell.Order(subtotal, "Pick up", "Cash", "", "", rice, soup));
                 Assert.Equal(asked, shell.Output.ToString().Contains("javascript: void(get_order_invoice(501,true))"));
             }
         }
@@ -113,7 +113,7 @@ namespace orderprinter.Tests
                 string report = shell.Printed().Single();
                 foreach (string text in new[] { "Order Report", "bob", "Sales 12/13", "### List for Pick up", "1# Cash 10.00", "### List for Delivery", "2# Credit 20.00",
                     "Delivery Item(s): 1", "Delivery Total: 20.00", "Order Total Count: 2", "Total Tax: 2.30", "Total Delivery Charge: 2.00", "Total Tips: 3.00", "Total(Inc Tips): 30.00" })
-                    Assert.Contains(text, System.Text.RegularExpressions.Regex.Replace(report, " +", " "));
+                    Assert.Contains(text, report);
                 Assert.DoesNotContain("Dine In", report);
             }
         }

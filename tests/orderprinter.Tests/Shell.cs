@@ -45,6 +45,8 @@ namespace orderprinter.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
                 File.Copy(f, to, true);
             }
+            // The printer table lives as long as the program: each shell starts with none, as the program does.
+            CNN.printers = CNN.printers.Clone();
             Console.SetOut(Output);
             Starter.Show();
             WaitFor(() => Label.Text != "Loading" && Label.Text != "Connect to Server...");
@@ -64,12 +66,7 @@ namespace orderprinter.Tests
             File.WriteAllText(new Uri(Site + "/order/manage/" + page).LocalPath, "<html><head><title>" + WebUtility.HtmlEncode(title)
                 + "</title></head><body><div id=\"order_json\">" + WebUtility.HtmlEncode(order) + "</div></body></html>");
             browser = browser ?? Browser;
-            Assert(WaitFor(() => browser.DocumentTitle == title), "the page's title " + title);
-        }
-
-        public static void Assert(bool condition, string what)
-        {
-            if (!condition) throw new Exception("not seen: " + what);
+            Xunit.Assert.True(WaitFor(() => browser.DocumentTitle == title), "the page shows " + title);
         }
 
         public bool WaitFor(Func<bool> done, double seconds = 10)
