@@ -10,5 +10,5 @@ trap 'kill $!' EXIT
 if [ -n "$DISPLAY" ]; then
     mono src/bin/Debug/net48/orderprinter.exe
 else
-    xvfb-run -a -s "-screen 0 1280x1024x24" sh -c "openbox & mono src/bin/Debug/net48/orderprinter.exe"
+    xvfb-run -a -s "-screen 0 1280x1024x24" sh -c "openbox & sleep 2; mono src/bin/Debug/net48/orderprinter.exe"
 fi

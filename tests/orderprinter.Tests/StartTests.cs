@@ -16,6 +16,7 @@ namespace orderprinter.Tests
                 Assert.True(shell.Pages.Visible);
                 Assert.False(shell.Label.Visible);
                 Assert.True(shell.Starter.ControlBox);
+                shell.WaitFor(() => shell.Starter.Size == new Size(420, 330));
                 Assert.Equal(new Size(420, 330), shell.Starter.Size);
                 Assert.Equal("javascript: void(show_payment_method())\njavascript: void(set_cc_last4())\njavascript: void(set_english())\n", shell.Output.ToString());
             }
@@ -28,6 +29,7 @@ namespace orderprinter.Tests
                 "HideCreditCardLastFour=1", "CloseLunch=14:00", "Language=1", "WinFormWidth=800", "WinFormHeight=600"))
             {
                 Assert.Equal("Manage", shell.Browser.DocumentTitle);
+                shell.WaitFor(() => shell.Starter.Bounds == new Rectangle(0, 0, 800, 600));
                 Assert.Equal(new Rectangle(0, 0, 800, 600), shell.Starter.Bounds);
                 Assert.Equal("javascript: void(set_auto_open())\njavascript: void(set_view_client())\njavascript: void(set_username('boss@user.com'))\n"
                     + "javascript: void(set_lunch_off('14:00'))\njavascript: void(login_ok())\n", shell.Output.ToString());
@@ -81,6 +83,7 @@ namespace orderprinter.Tests
             using (Shell shell = new Shell("UserName=bob", "WinFormWidth=640", "WinFormHeight=480"))
             {
                 shell.Signal("i`");
+                shell.WaitFor(() => shell.Starter.Bounds == new Rectangle(0, 0, 640, 480));
                 Assert.Equal(new Rectangle(0, 0, 640, 480), shell.Starter.Bounds);
                 shell.Signal("z`");
                 Assert.True(shell.WaitFor(() => shell.Starter.WindowState == FormWindowState.Minimized));
