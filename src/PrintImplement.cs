@@ -432,7 +432,6 @@ namespace orderprinter
 
             yPos+=yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos, true);
-
         }
 
 
@@ -902,7 +901,6 @@ namespace orderprinter
             printLine2e(g, total_amountstr, fnt, CNN.intPrintAreaWidth - total_amountstr.ToString().Length * 5 - 10, ref yPos, false);
             yPos += yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos,true);
- 
         }
 
         /// <summary>
@@ -1006,7 +1004,6 @@ namespace orderprinter
             }
             yPos += yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos, true);
-
         }
 
         /// <summary>
