@@ -33,6 +33,8 @@ namespace orderprinter
         
         private void setPrintFont()
         {            
+            foreach (Font f in new Font[] { menuFont, CmenuFont, CustInfoFont, menuattribFont, CmenuattribFont, cufntB, adfont, titlefont, titleheadfont, cufnt })
+                f.Dispose();
             menuFont = new Font("GulimChe", CNN.PrintMenuFontSize, FontStyle.Bold);
             CmenuFont = new Font("黑体", CNN.PrintCMenuFontSize, FontStyle.Bold);
             CustInfoFont = new Font("黑体", CNN.PrintCustInfoFontSize, FontStyle.Bold);
@@ -393,7 +395,7 @@ namespace orderprinter
                 if (printerid.Length > 0)
                 {
                     for (int j = 0; j < printerid.Length; j++)
-                        if (printer_list.IndexOf(printerid[j]) == -1)
+                        if (printer_list.IndexOf("|" + printerid[j] + "|") == -1)
                             printer_list = printer_list + printerid[j] + "|";
                 }
 
@@ -918,7 +920,8 @@ namespace orderprinter
                 PrintDocument pd = new PrintDocument();
                 pd.PrinterSettings.PrinterName = drs[0]["printer_name"].ToString().Trim();
                 pd.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(TermCreditPrintPage);
-                pd.Print();
+                if (pd.PrinterSettings.IsValid)//检查打印机名字是否有效
+                    pd.Print();
             }
         }
 
@@ -983,12 +986,11 @@ namespace orderprinter
             g.DrawLine(Pens.Black, 0, yPos + 5, CNN.intPrintAreaWidth, yPos + 5);
             yPos += yintv;
 
-            strPrint = "AccNo:" + acc_numer.Substring(0, 4) + " " + acc_numer.Substring(4, 4) + " " +
-                acc_numer.Substring(8, 4) + " " + acc_numer.Substring(12);
+            strPrint = "AccNo:**** **** **** " + acc_numer.Substring(acc_numer.Length - 4);
             printLine2e(g, strPrint, titlefont, x, ref yPos, false);
             printLine2e(g, "Exp Date:" + ep_number, titlefont, x, ref yPos, false);
             printLine2e(g, "Zip Code:" + zipcode, titlefont, x, ref yPos, false);
-            printLine2e(g, "CCV Code:" + cvv, titlefont, x, ref yPos, false);
+            printLine2e(g, "CCV Code:" + new String('*', cvv.Length), titlefont, x, ref yPos, false);
             g.DrawLine(Pens.Black, 0, yPos + 5, CNN.intPrintAreaWidth, yPos + 5);
             yPos += yintv;
 
@@ -1032,6 +1034,7 @@ namespace orderprinter
             y += f.GetHeight(e.Graphics);
             fmt.Alignment = StringAlignment.Far;
             printFontSize = 10;
+            f.Dispose();
             f = new Font("Consolas", printFontSize, fs);
             e.Graphics.DrawString("打印机名:" + sss, f, Brushes.Black, x, y);
             y += f.GetHeight(e.Graphics);
@@ -1039,6 +1042,7 @@ namespace orderprinter
             y += f.GetHeight(e.Graphics);
 
             printFontSize = 10;
+            f.Dispose();
             f = new Font("Consolas", printFontSize, fs);
             string s = "";
             for (int i = 1; i < 10; i++)
@@ -1054,6 +1058,7 @@ namespace orderprinter
             fmt.Alignment = StringAlignment.Center;
             e.Graphics.DrawString(" \r\n", f, Brushes.Black, x, y, fmt);
             y += f.GetHeight(e.Graphics);
+            f.Dispose();
         }
     }
 }

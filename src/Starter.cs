@@ -115,11 +115,11 @@ namespace orderprinter
                 }
                 // All values are compared after rounding to 2 places. The page is asked for the
                 // invoice when the subtotal matches neither the product sum nor the product sum
-                // plus attrib_final, or when it equals the product sum plus products_final.
-                // Otherwise the order prints here. With the numbers above, a subtotal of 11.00
-                // goes to the page, and 10.00 or 10.50 prints.
+                // plus attrib_final, or when there are attribute prices and it equals the product
+                // sum plus products_final. Otherwise the order prints here. With the numbers above,
+                // a subtotal of 11.00 goes to the page, and 10.00 or 10.50 prints.
                 if ((Math.Round(products_price, 2) != Math.Round(sub_total, 2)) && (Math.Round(sub_total, 2) != Math.Round(products_price + attrib_final, 2)) ||
-                    (Math.Round(sub_total, 2) == Math.Round(products_price + products_final, 2)))
+                    (products_final > 0 && Math.Round(sub_total, 2) == Math.Round(products_price + products_final, 2)))
                 {
                     GeckoBrowser.Navigate("JavaScript:void(get_order_invoice(" + orderid + ",true))");
                 }
@@ -187,7 +187,7 @@ namespace orderprinter
 
             if (GeckoBrowser.DocumentTitle.Substring(0, 2) == "t`")
             {
-                string reportRequest = GeckoBrowser.DocumentTitle.Replace("t`", "");                 
+                string reportRequest = GeckoBrowser.DocumentTitle.Substring(2);                 
                 PrintImplement mPrint = new PrintImplement();
                 mPrint.PrintReport(reportRequest);
             }
@@ -246,11 +246,11 @@ namespace orderprinter
                 // reaches the page with "@user.com" appended.
                 if (CNN.LoginName.Trim().Length == 0)
                 {
-                    GeckoBrowser.Navigate("JavaScript:void(set_username('" + CNN.UserName + "@user.com'))");
+                    GeckoBrowser.Navigate("JavaScript:void(set_username('" + CNN.UserName.Replace("\\", "\\\\").Replace("'", "\\'") + "@user.com'))");
                 }
                 else
                 {
-                    GeckoBrowser.Navigate("JavaScript:void(set_username('" + CNN.LoginName + "@user.com'))");
+                    GeckoBrowser.Navigate("JavaScript:void(set_username('" + CNN.LoginName.Replace("\\", "\\\\").Replace("'", "\\'") + "@user.com'))");
                 }
             }
             if (CNN.CloseLunch != "") GeckoBrowser.Navigate("JavaScript:void(set_lunch_off('" + CNN.CloseLunch + "'))");
@@ -279,6 +279,7 @@ namespace orderprinter
             // DocumentTitleChanged fires only when the title changes, so clearing the main page's
             // title lets the same signal be raised again later.
             GeckoBrowser.Navigate("JavaScript:void(clear_title())");
+            GeckoOrder.DocumentTitleChanged -= new EventHandler(GeckoOrder_DocumentTitleChanged);
             GeckoOrder.DocumentTitleChanged += new EventHandler(GeckoOrder_DocumentTitleChanged);
             palOrder.Visible = true;
             palBrower.Visible = false;

@@ -5,15 +5,16 @@ namespace orderprinter.Tests
 {
     public class PrintTests
     {
-        private static readonly object rice = Shell.Product("A1", "Fried Rice", "Chao Fan", 5, 2, "2", Shell.Attrib("Egg", "Dan", 0.5));
-        private static readonly object soup = Shell.Product("B2", "Wonton Soup", "Hun Tun", 3, 1, "3");
+        private static readonly object rice = Shell.Product("A1", "Fried Rice", "Chao Fan", 5, 2, "12", Shell.Attrib("Egg", "Dan", 0.5));
+        private static readonly object soup = Shell.Product("B2", "Wonton Soup", "Hun Tun", 3, 1, "2");
 
         [Fact]
         public void OrderPrintsThePackageSlipAndATicketPerKitchenPrinter()
         {
             using (Shell shell = new Shell("UserName=bob"))
             {
-                shell.Signal("g`" + Shell.Printers("1,Package,0", "2,Kitchen,0", "3,Kitchen,0"));
+                // Kitchen 2 is named after kitchen 12, whose id holds it.
+                shell.Signal("g`" + Shell.Printers("1,Package,0", "12,Kitchen,0", "2,Kitchen,0"));
                 shell.Signal("p`", Shell.Order(13, "Pick up", "Cash", "", "", rice, soup));
                 string[] printed = shell.Printed();
                 Assert.Equal(3, printed.Length);
@@ -32,13 +33,14 @@ namespace orderprinter.Tests
         [InlineData(13, false)]
         [InlineData(12, true)]
         [InlineData(14, true)]
-        public void TotalsCheckAsksThePageForTheInvoiceOnAMismatch(double subtotal, bool asked)
+        [InlineData(3, false, true)]
+        public void TotalsCheckAsksThePageForTheInvoiceOnAMismatch(double subtotal, bool asked, bool soupOnly = false)
         {
             // Products 2 x 5.00 + 1 x 3.00 = 13.00 with a 0.50 attribute on the first: 13.50 prints too,
-            // 14.00 (the attribute counted per item) asks for the invoice.
+            // 14.00 (the attribute counted per item) asks for the invoice. The soup alone, with no attribute, prints at 3.00.
             using (Shell shell = new Shell("UserName=bob"))
             {
-                shell.Signal("r`", Shell.Order(subtotal, "Pick up", "Cash", "", "", rice, soup));
+                shell.Signal("r`", Shell.Order(subtotal, "Pick up", "Cash", "", "", soupOnly ? new[] { soup } : new[] { rice, soup }));
                 Assert.Equal(asked, shell.Output.ToString().Contains("javascript: void(get_order_invoice(501,true))"));
             }
         }
@@ -67,7 +69,7 @@ namespace orderprinter.Tests
                 string[] printed = shell.Printed();
                 Assert.Equal(2, printed.Length);
                 Assert.Contains("(C C Last 4 No.:1111)", printed[0]);
-                foreach (string text in new[] { "Terminal Credit Card", "AccNo:4111 2345 6789 1111", "Exp Date:12/29", "Zip Code:90210", "CCV Code:123", "Credit Amount: $14.00" })
+                foreach (string text in new[] { "Terminal Credit Card", "AccNo:**** **** **** 1111", "Exp Date:12/29", "Zip Code:90210", "CCV Code:***", "Credit Amount: $14.00" })
                     Assert.Contains(text, printed[1]);
             }
         }
@@ -109,9 +111,9 @@ namespace orderprinter.Tests
                 string rows = Newtonsoft.Json.JsonConvert.SerializeObject(new[] {
                     new { title = CNN.ToBase64String("Pick up"), payment_method = CNN.ToBase64String("Cash"), todaysid = 1, amount = 10.0, tax = 0.8, tips = 1.0, subtotal = 8.2, dcharge = 0.0, date_purchased = "2026-12-13 11:00:00" },
                     new { title = CNN.ToBase64String("Delivery"), payment_method = CNN.ToBase64String("Credit Card"), todaysid = 2, amount = 20.0, tax = 1.5, tips = 2.0, subtotal = 14.5, dcharge = 2.0, date_purchased = "2026-12-13 12:00:00" } });
-                shell.Signal("t`Sales 12/13`" + rows);
+                shell.Signal("t`Sales Report`" + rows);
                 string report = shell.Printed().Single();
-                foreach (string text in new[] { "Order Report", "bob", "Sales 12/13", "### List for Pick up", "1# Cash 10.00", "### List for Delivery", "2# Credit 20.00",
+                foreach (string text in new[] { "Order Report", "bob", "Sales Report", "### List for Pick up", "1# Cash 10.00", "### List for Delivery", "2# Credit 20.00",
                     "Delivery Item(s): 1", "Delivery Total: 20.00", "Order Total Count: 2", "Total Tax: 2.30", "Total Delivery Charge: 2.00", "Total Tips: 3.00", "Total(Inc Tips): 30.00" })
                     Assert.Contains(text, report);
                 Assert.DoesNotContain("Dine In", report);
