@@ -24,7 +24,7 @@ namespace orderprinter
         {
             string eventid = textBox1.Text.Trim();
             string strURL = CNN.website + "/" + CNN.subdir + "/list.php?name=" + CNN.UserName;
-            if (eventid.Length > 0) strURL = CNN.website + "/" + CNN.subdir + "/list.php?name=" + CNN.UserName + "&tid=" + eventid;
+            if (eventid.Length > 0) strURL = CNN.website + "/" + CNN.subdir + "/list.php?name=" + CNN.UserName + "&tid=" + Uri.EscapeDataString(eventid);
             Image imgQR = CNN.GetQRCodeBmp(strURL);
             string pt = "Pickup";
             if (textBox1.Text.Trim().Length > 0) pt = "Table:" + textBox1.Text.Trim();
@@ -45,7 +45,11 @@ namespace orderprinter
             // 创建 String对象， 在图片上填充文字  
             e.FillRectangle(Brushes.White, draw_rec);
             e.DrawString(pt, font, brush, draw_rec, sf);
+            e.Dispose();
+            font.Dispose();
+            sf.Dispose();
 
+            if (pict_QRCode.Image != null) pict_QRCode.Image.Dispose();
             pict_QRCode.Image = imgQR;
             pict_QRCode.BringToFront();
             pict_QRCode.Width = imgQR.Width;
@@ -81,6 +85,7 @@ namespace orderprinter
             document.PrintController = new System.Drawing.Printing.StandardPrintController();
             document.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.PrintDocument1_QRcode);
             document.Print();
+            document.Dispose();
         }
 
         private void PrintDocument1_QRcode(object sender, System.Drawing.Printing.PrintPageEventArgs e)
@@ -101,6 +106,7 @@ namespace orderprinter
             g.DrawString(pt, printFont, Brushes.Black, printArea, format);
             printArea = new RectangleF(0, image.Height + printFont.Height + 10, image.Width, image.Height + printFont.Height + printFont.Height);
             g.DrawString(". ", printFont, Brushes.Black, printArea);
+            printFont.Dispose();
         }
 
         private readonly string lang = "0";
