@@ -75,10 +75,12 @@ namespace orderprinter
 
         private void btPrintQRCode_Click(object sender, EventArgs e)
         {
-            // The paper is set to the image size. PaperSize takes hundredths of an inch, so each
-            // pixel counts as one hundredth. StandardPrintController prints without the progress
-            // dialog.
-            System.Drawing.Printing.PaperSize ps = new System.Drawing.Printing.PaperSize("First custom size", pict_QRCode.Image.Width, pict_QRCode.Image.Height);
+            // The paper is as wide as the image and as tall as the image with the label band and the
+            // line below it. PaperSize takes hundredths of an inch, so each pixel counts as one
+            // hundredth. StandardPrintController prints without the progress dialog.
+            Font printFont = new Font("Tw Cen MT", 18, FontStyle.Bold);
+            System.Drawing.Printing.PaperSize ps = new System.Drawing.Printing.PaperSize("First custom size", pict_QRCode.Image.Width, pict_QRCode.Image.Height + printFont.Height * 2 + 10);
+            printFont.Dispose();
             System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument();
 
             document.DefaultPageSettings.PaperSize = ps;
