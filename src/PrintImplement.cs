@@ -142,20 +142,20 @@ namespace orderprinter
                     //end print package 打印包装条结束
 
                     
-                    int printCout=1;
+                    int printCount=1;
                     //外卖单打印张数
                     if (CNN.DeliveryPackagePrintCount > 1 && (order_type == "Delivery"))
                     {
-                        printCout=CNN.DeliveryPackagePrintCount;                        
+                        printCount=CNN.DeliveryPackagePrintCount;                        
                     }
                     //指定支付方式为刷卡打印张数
                     if (CNN.PackagePrintCountForCredit > 1 && (payment_method == "Credit Card"))
                     {
-                        if (CNN.PackagePrintCountForCredit > printCout) printCout = CNN.PackagePrintCountForCredit;
+                        if (CNN.PackagePrintCountForCredit > printCount) printCount = CNN.PackagePrintCountForCredit;
                     }
-                    if(printCout>1)
+                    if(printCount>1)
                     {
-                        for(int j1=1;j1<printCout;j1++)
+                        for(int j1=1;j1<printCount;j1++)
                         {
                             if (pd.PrinterSettings.IsValid) pd.Print();
                         }                        
@@ -164,7 +164,7 @@ namespace orderprinter
             }
 
             if (po_number.Length > 0 && zv_number.Length > 0 )  //其它门店支付方式则不打印刷卡单
-            PrintTermCrdit();
+            PrintTermCredit();
         }
 
         /// <summary>
@@ -908,7 +908,7 @@ namespace orderprinter
         /// <summary>
         /// 刷卡打印
         /// </summary>
-        public void PrintTermCrdit()
+        public void PrintTermCredit()
         {
             DataRow[] drs = CNN.printers.Select("print_to_desc = 'Package'");
             if (drs.Length > 1)
