@@ -268,7 +268,7 @@ namespace orderprinter
                     int j2 = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
                     if (j2 > CNN.intPrintAreaWidth)//换行
                     {                        
-                        yPos += Convert.ToInt32(j2 / CNN.intPrintAreaWidth) * CustInfoFont.Height - 10;
+                        yPos += j2 / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
                     }
                 } 
             }
@@ -383,7 +383,7 @@ namespace orderprinter
                             int j2=CNN.getGrapStrSize(e.Graphics,dr["value"].ToString(),menuattribFont);
                             if (j2 > CNN.intPrintAreaWidth)//换行
                             {                                
-                                yPos += Convert.ToInt32(j2 / CNN.intPrintAreaWidth) * menuattribFont.Height-yintv;
+                                yPos += j2 / CNN.intPrintAreaWidth * menuattribFont.Height-yintv;
                             }
                         }
                     }
@@ -591,7 +591,7 @@ namespace orderprinter
                     int j2 = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
                     if (j2 > CNN.intPrintAreaWidth)//换行
                     {                       
-                        yPos += Convert.ToInt32(j2 / CNN.intPrintAreaWidth) * CustInfoFont.Height - 10;
+                        yPos += j2 / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
                     }
                 }
             }
@@ -614,7 +614,7 @@ namespace orderprinter
             {                
                 string model = ja[i]["model"].ToString().Trim();
                 string[] printerid0 = ja[i]["printers"].ToString().Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries); //该商品通知的打印机
-                                if (!((IList)printerid0).Contains(printerid.ToString())) continue;
+                                if (!((IList)printerid0).Contains(printerid)) continue;
                 string productsquantity = ja[i]["products_quantity"].ToString();
                 string ename = CNN.UnBase64String(ja[i]["sename"].ToString()).Trim();
                 string cname = CNN.UnBase64String(ja[i]["scname"].ToString()).Trim();
@@ -721,7 +721,7 @@ namespace orderprinter
                             int j2 = CNN.getGrapStrSize(e.Graphics, dr["value"].ToString(), menuattribFont);
                             if (j2 > CNN.intPrintAreaWidth)//换行
                             {
-                                yPos += Convert.ToInt32(j2 / CNN.intPrintAreaWidth) * menuattribFont.Height - yintv;
+                                yPos += j2 / CNN.intPrintAreaWidth * menuattribFont.Height - yintv;
                             }
                         }
                     }
@@ -780,7 +780,6 @@ namespace orderprinter
             double cash_tips = 0; double credit_tips = 0;
             int cash_num = 0; int credit_num = 0;
             int total_rowsnum = 0;
-            double per_num;
             double per_amount = 0;
             double per_amount_all = 0;
             double service_amount = 0;
@@ -840,8 +839,7 @@ namespace orderprinter
                     total_rowsnum += rowsnum; total_amount += per_amount;
                     e.Graphics.DrawLine(Pens.Black, 0, yPos + 5, CNN.intPrintAreaWidth, yPos + 5);
                     yPos += yintv;
-                    per_num = rowsnum;
-                    string a2 = per_num.ToString();
+                    string a2 = rowsnum.ToString();
                     string a3 = CNN.StringFormat(per_amount, "0.00");
                     printLine2e(g, type[j1] + " Item(s):", fnt, x, yPos);
                     printLine2e(g, a2, fnt, CNN.intPrintAreaWidth - a2.Length * 5 - 10, ref yPos, false);
@@ -885,22 +883,22 @@ namespace orderprinter
             e.Graphics.DrawLine(Pens.Black, 0, yPos + 5, CNN.intPrintAreaWidth, yPos + 5);
             yPos += yintv;
             printLine2e(g, "Total Subtotal:", fnt, x, yPos);
-            printLine2e(g, total_subtotalstr, fnt, CNN.intPrintAreaWidth - total_subtotalstr.ToString().Length * 5 - 10, ref yPos, false);
+            printLine2e(g, total_subtotalstr, fnt, CNN.intPrintAreaWidth - total_subtotalstr.Length * 5 - 10, ref yPos, false);
             printLine2e(g, "Total Tax:", fnt, x, yPos);
-            printLine2e(g, total_taxstr, fnt, CNN.intPrintAreaWidth - total_taxstr.ToString().Length * 5 - 10, ref yPos, false);
+            printLine2e(g, total_taxstr, fnt, CNN.intPrintAreaWidth - total_taxstr.Length * 5 - 10, ref yPos, false);
             printLine2e(g, "Total Delivery Charge:", fnt, x, yPos);
-            printLine2e(g, per_amount_allstr, fnt, CNN.intPrintAreaWidth - per_amount_allstr.ToString().Length * 5 - 10, ref yPos, false);
+            printLine2e(g, per_amount_allstr, fnt, CNN.intPrintAreaWidth - per_amount_allstr.Length * 5 - 10, ref yPos, false);
 
             if (service_amount > 0)
             {
                 printLine2e(g, "Total Pick Up Service:", fnt, x, yPos);
-                printLine2e(g, service_amountstr, fnt, CNN.intPrintAreaWidth - service_amountstr.ToString().Length * 5 - 10, ref yPos, false);
+                printLine2e(g, service_amountstr, fnt, CNN.intPrintAreaWidth - service_amountstr.Length * 5 - 10, ref yPos, false);
             }
 
             printLine2e(g, "Total Tips:", fnt, x, yPos);
-            printLine2e(g, total_tipsstr, fnt, CNN.intPrintAreaWidth - total_tipsstr.ToString().Length * 5 - 10, ref yPos, false);
+            printLine2e(g, total_tipsstr, fnt, CNN.intPrintAreaWidth - total_tipsstr.Length * 5 - 10, ref yPos, false);
             printLine2e(g, "Total(Inc Tips):", fnt, x, yPos);
-            printLine2e(g, total_amountstr, fnt, CNN.intPrintAreaWidth - total_amountstr.ToString().Length * 5 - 10, ref yPos, false);
+            printLine2e(g, total_amountstr, fnt, CNN.intPrintAreaWidth - total_amountstr.Length * 5 - 10, ref yPos, false);
             yPos += yintv;
             printLine2e(g, " ... ... ... ", cufnt, x, ref yPos,true);
         }
@@ -927,8 +925,7 @@ namespace orderprinter
 
         private void TermCreditPrintPage(object sender, PrintPageEventArgs e)
         {
-            Graphics g = e.Graphics;            
-            PaintTermCreditPage(g);
+            PaintTermCreditPage(e.Graphics);
             e.HasMorePages = false;
         }
 
