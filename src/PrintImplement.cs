@@ -58,8 +58,8 @@ namespace orderprinter
         /// <param name="iscenter"></param>
         private void printLine2e(Graphics g, string Line, Font fnt, float xpos, ref float ypos,bool iscenter)
         {
-            float yxpos = fnt.GetHeight(g) * CNN.strLinenum(Line);
-            RectangleF rect = new RectangleF(xpos, ypos, CNN.intPrintAreaWidth, ypos + yxpos);
+            float textHeight = fnt.GetHeight(g) * CNN.strLinenum(Line);
+            RectangleF rect = new RectangleF(xpos, ypos, CNN.intPrintAreaWidth, ypos + textHeight);
             if (iscenter)
             {
                 g.DrawString(Line, fnt, Brushes.Black, rect, fmt);
@@ -68,7 +68,7 @@ namespace orderprinter
             {
                 g.DrawString(Line, fnt, Brushes.Black, rect);
             }
-            ypos = ypos + (yxpos + CNN.PrintLineSpace);
+            ypos = ypos + (textHeight + CNN.PrintLineSpace);
         }
         /// <summary>
         /// 打印一行，但y起始位置不变
@@ -80,8 +80,8 @@ namespace orderprinter
         /// <param name="ypos"></param>
         private void printLine2e(Graphics g, string Line, Font fnt, float xpos, float ypos)
         {
-            float yxpos = fnt.GetHeight(g)*CNN.strLinenum(Line);
-            RectangleF rect = new RectangleF(xpos, ypos, CNN.intPrintAreaWidth, ypos + yxpos);
+            float textHeight = fnt.GetHeight(g)*CNN.strLinenum(Line);
+            RectangleF rect = new RectangleF(xpos, ypos, CNN.intPrintAreaWidth, ypos + textHeight);
             g.DrawString(Line, fnt, Brushes.Black, rect);
         }
 
@@ -202,15 +202,15 @@ namespace orderprinter
             float yPos = 15;
             float x = 0;            
             float yintv = 10f;
-            string restPN = String.Empty;
+            string strPrint = String.Empty;
 
             printLine2e(g, rest_name, titleheadfont, x, ref yPos,true);
             int k1 = rest_address.IndexOf(",");
             yPos+=CNN.PrintLineSpace;
-            restPN = rest_address.Substring(0, k1 + 1);
-            printLine2e(g, restPN, adfont, x, ref yPos,true);
-            restPN = rest_address.Substring(k1 + 1, rest_address.Length - k1 - 1).Trim();
-            printLine2e(g, restPN, adfont, x, ref yPos,true);
+            strPrint = rest_address.Substring(0, k1 + 1);
+            printLine2e(g, strPrint, adfont, x, ref yPos,true);
+            strPrint = rest_address.Substring(k1 + 1, rest_address.Length - k1 - 1).Trim();
+            printLine2e(g, strPrint, adfont, x, ref yPos,true);
             printLine2e(g, "Tel:" + rest_tel, adfont, x, ref yPos,true);
             yPos += yintv;
             printLine2e(g, purchased, cufnt, x, ref yPos,true);
@@ -221,11 +221,11 @@ namespace orderprinter
             {
                 if (CNN.PrintOrderID == "1")
                 {
-                    restPN = "(OnLine Order #" + orderid + ")";                    
+                    strPrint = "(OnLine Order #" + orderid + ")";                    
                 }else {
-                    restPN = "(OnLine Order)";
+                    strPrint = "(OnLine Order)";
                 }
-                printLine2e(g, restPN, cufnt, x, ref yPos,true);
+                printLine2e(g, strPrint, cufnt, x, ref yPos,true);
             }
 
             yPos += yintv;
@@ -265,10 +265,10 @@ namespace orderprinter
                 if (rinstruction.Length > 0)
                 {
                     printLine2e(g, "(" + rinstruction + ")", CustInfoFont, x, ref yPos, false);
-                    int j2 = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
-                    if (j2 > CNN.intPrintAreaWidth)//换行
+                    int strWidth = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
+                    if (strWidth > CNN.intPrintAreaWidth)//换行
                     {                        
-                        yPos += j2 / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
+                        yPos += strWidth / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
                     }
                 } 
             }
@@ -279,9 +279,9 @@ namespace orderprinter
 
             if (CNN.HidePaymentMethod == "0")
             {
-                string a1 = CNN.UnBase64String(payment_method);
-                printLine2e(g, "Payment Method:" + a1, cufntB, x, ref yPos, false);
-                if (CNN.HideCreditCardLastFour == "0" && a1 == "Credit Card" && py_number.Length > 4)
+                string pay_method = CNN.UnBase64String(payment_method);
+                printLine2e(g, "Payment Method:" + pay_method, cufntB, x, ref yPos, false);
+                if (CNN.HideCreditCardLastFour == "0" && pay_method == "Credit Card" && py_number.Length > 4)
                 {
                     printLine2e(g, "(C C Last 4 No.:" + py_number.Substring(py_number.Length - 4) + ")", cufntB, x, ref yPos, false);
                 }                
@@ -307,20 +307,20 @@ namespace orderprinter
                 string price = "";
                 if (Convert.ToDouble(product_final_price) > 0) price = String.Format("{0:N2}", Convert.ToDouble(product_final_price));
 
-                string num1 = productsquantity + "x" + model + " " + ename;
-                string num2 = productsquantity + "x" + model + " " + ename + product_final_price;
+                string itemLine = productsquantity + "x" + model + " " + ename;
+                string itemPriceLine = productsquantity + "x" + model + " " + ename + product_final_price;
 
                 if (document_language == "0")
                 {
-                    if (CNN.getGrapStrSize(e.Graphics, num2, menuFont) > CNN.intPrintAreaWidth)
+                    if (CNN.getGrapStrSize(e.Graphics, itemPriceLine, menuFont) > CNN.intPrintAreaWidth)
                     {
-                        printLine2e(g, num1, menuFont, x, ref yPos,false);
+                        printLine2e(g, itemLine, menuFont, x, ref yPos,false);
                         yPos += yintv - 8;
                         printLine2e(g, price, menuFont, x + CNN.intPrintAreaWidth - product_final_price.Length*5 - 15, ref yPos,false);
                     }else{
-                        printLine2e(g, num1, menuFont, x, yPos);
+                        printLine2e(g, itemLine, menuFont, x, yPos);
                         printLine2e(g, price, menuFont, x + CNN.intPrintAreaWidth - product_final_price.Length * 5 - 15, ref yPos, false);
-                        if (CNN.getGrapStrSize(e.Graphics, num1, menuFont) > CNN.intPrintAreaWidth) 
+                        if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
                             yPos += menuFont.Height - 10; //当价格较长时会另外一行
                      }
                 }
@@ -334,8 +334,8 @@ namespace orderprinter
                     printLine2e(g, productsquantity + "x" + model + " " + cname, CmenuFont, x, yPos);
                     printLine2e(g, price, CmenuFont, CNN.intPrintAreaWidth- product_final_price.Length*5 - 15, ref yPos, false);
                     yPos += yintv - 8;
-                    printLine2e(g, num1, menuFont, x, ref yPos,false);
-                    if (CNN.getGrapStrSize(e.Graphics, num1, menuFont) > CNN.intPrintAreaWidth) 
+                    printLine2e(g, itemLine, menuFont, x, ref yPos,false);
+                    if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
                         yPos += menuFont.Height - 10; //当价格较长时会另外一行 
                 }
                 //符合条件则打印该产品的属性
@@ -380,10 +380,10 @@ namespace orderprinter
                         //end//打印属性的备注
                         if(dr["value"].ToString().Length>0)
                         {
-                            int j2=CNN.getGrapStrSize(e.Graphics,dr["value"].ToString(),menuattribFont);
-                            if (j2 > CNN.intPrintAreaWidth)//换行
+                            int strWidth=CNN.getGrapStrSize(e.Graphics,dr["value"].ToString(),menuattribFont);
+                            if (strWidth > CNN.intPrintAreaWidth)//换行
                             {                                
-                                yPos += j2 / CNN.intPrintAreaWidth * menuattribFont.Height-yintv;
+                                yPos += strWidth / CNN.intPrintAreaWidth * menuattribFont.Height-yintv;
                             }
                         }
                     }
@@ -428,8 +428,8 @@ namespace orderprinter
             if (CNN.PrintSignature == "1")
             {
                 yPos += yintv * 2;
-                restPN = "Signature:___________________";
-                printLine2e(g, restPN, cufnt, x, ref yPos, true);
+                strPrint = "Signature:___________________";
+                printLine2e(g, strPrint, cufnt, x, ref yPos, true);
              }
 
             yPos+=yintv;
@@ -507,21 +507,21 @@ namespace orderprinter
                 yPos += yintv;
             }
 
-            string as1 = order_type;
+            string order_title = order_type;
 
             if (document_language == "1")
             {//1中文
-                if (order_type.ToLower() == "delivery") as1 = "外送";
-                if (order_type.ToLower() == "pick up") as1 = "来取";                
+                if (order_type.ToLower() == "delivery") order_title = "外送";
+                if (order_type.ToLower() == "pick up") order_title = "来取";                
             }else if (document_language == "2")
             {
-                if (order_type.ToLower() == "delivery") as1 = order_type+" 外送";
-                if (order_type.ToLower() == "pick up") as1 = order_type + " 来取";
+                if (order_type.ToLower() == "delivery") order_title = order_type+" 外送";
+                if (order_type.ToLower() == "pick up") order_title = order_type + " 来取";
             }
             if (CNN.KitchenTitleAlign == "Left")//先显示时间在显示定单标题为居左显示
             {
                 printLine2e(g, purchased, cufnt, x, ref yPos, false);
-                printLine2e(g, as1 + " #" + todaysid, titleheadfont, x, ref yPos, false);
+                printLine2e(g, order_title + " #" + todaysid, titleheadfont, x, ref yPos, false);
                 if (CNN.PrintOnLineOrderTag == "1")//2010.6.21增加在线标记
                 {
                     if (CNN.PrintOrderID == "1")
@@ -537,7 +537,7 @@ namespace orderprinter
             }
             else {
                 printLine2e(g, purchased, cufnt, x, ref yPos, true);
-                printLine2e(g, as1 + " #" + todaysid, titleheadfont, x, ref yPos, true);
+                printLine2e(g, order_title + " #" + todaysid, titleheadfont, x, ref yPos, true);
                 if (CNN.PrintOnLineOrderTag == "1")//2010.6.21增加在线标记
                 {
                     if (CNN.PrintOrderID == "1")
@@ -588,10 +588,10 @@ namespace orderprinter
                 if (rinstruction.Length > 0)
                 {
                     printLine2e(g, "(" + rinstruction + ")", CustInfoFont, x, ref yPos, false);
-                    int j2 = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
-                    if (j2 > CNN.intPrintAreaWidth)//换行
+                    int strWidth = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
+                    if (strWidth > CNN.intPrintAreaWidth)//换行
                     {                       
-                        yPos += j2 / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
+                        yPos += strWidth / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
                     }
                 }
             }
@@ -621,8 +621,8 @@ namespace orderprinter
                 String product_final_price = ja[i]["final_price"].ToString();
                 string attribs = ja[i]["attribs"].ToString();
 
-                string num1 = productsquantity + "x" + model + " " + ename;
-                string num2 = productsquantity + "x" + model + " " + ename + product_final_price;
+                string itemLine = productsquantity + "x" + model + " " + ename;
+                string itemPriceLine = productsquantity + "x" + model + " " + ename + product_final_price;
                 string price = "";                    
                 if (Convert.ToDouble(product_final_price) > 0) price = String.Format("{0:N2}", Convert.ToDouble(product_final_price));
                     
@@ -631,20 +631,20 @@ namespace orderprinter
                 {
                     if (printSpPrice)
                     {
-                        if (CNN.getGrapStrSize(e.Graphics, num2, menuFont) > CNN.intPrintAreaWidth)
+                        if (CNN.getGrapStrSize(e.Graphics, itemPriceLine, menuFont) > CNN.intPrintAreaWidth)
                         {
-                            printLine2e(g, num1, menuFont, x, ref yPos, false);
+                            printLine2e(g, itemLine, menuFont, x, ref yPos, false);
                             yPos += yintv - 8;
                             printLine2e(g, price, menuFont, x + CNN.intPrintAreaWidth - product_final_price.Length * 5 - 15, ref yPos, false);
                         }else {
-                            printLine2e(g, num1, menuFont, x, yPos);
+                            printLine2e(g, itemLine, menuFont, x, yPos);
                             printLine2e(g, price, menuFont, x + CNN.intPrintAreaWidth - product_final_price.Length * 5 - 15, ref yPos, false);
                         }
                     }
                     else {
-                        printLine2e(g, num1, menuFont, x, ref yPos,false);
+                        printLine2e(g, itemLine, menuFont, x, ref yPos,false);
                     }
-                    if (CNN.getGrapStrSize(e.Graphics, num1, menuFont) > CNN.intPrintAreaWidth) 
+                    if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
                         yPos += menuFont.Height - 10;//换行
                 }
                 else if (document_language == "1")
@@ -670,8 +670,8 @@ namespace orderprinter
                         printLine2e(g, productsquantity + "x" + model + " " + cname, CmenuFont, x, ref yPos, false);
                     }
                     yPos += yintv - 8;
-                    printLine2e(g, num1, menuFont, x, ref yPos, false);
-                    if (CNN.getGrapStrSize(e.Graphics, num1, menuFont) > CNN.intPrintAreaWidth) 
+                    printLine2e(g, itemLine, menuFont, x, ref yPos, false);
+                    if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
                         yPos += menuFont.Height - 10; //当价格较长时会另外一行
                 }
 
@@ -718,10 +718,10 @@ namespace orderprinter
                         //end//打印属性的备注
                         if (dr["value"].ToString().Length > 0)
                         {
-                            int j2 = CNN.getGrapStrSize(e.Graphics, dr["value"].ToString(), menuattribFont);
-                            if (j2 > CNN.intPrintAreaWidth)//换行
+                            int strWidth = CNN.getGrapStrSize(e.Graphics, dr["value"].ToString(), menuattribFont);
+                            if (strWidth > CNN.intPrintAreaWidth)//换行
                             {
-                                yPos += j2 / CNN.intPrintAreaWidth * menuattribFont.Height - yintv;
+                                yPos += strWidth / CNN.intPrintAreaWidth * menuattribFont.Height - yintv;
                             }
                         }
                     }
