@@ -798,8 +798,8 @@ namespace orderprinter
                 yPos += yintv;
                 foreach(DataRow dr in inputdt.Rows)
                       {
-                        string t1 = CNN.UnBase64String(dr["title"].ToString());
-                        if (t1.ToLower() == type[j1].ToLower())
+                        string order_type = CNN.UnBase64String(dr["title"].ToString());
+                        if (order_type.ToLower() == type[j1].ToLower())
                         {
                             DateTime purchased_time = Convert.ToDateTime(dr["date_purchased"]);
                             string pay_type = CNN.UnBase64String(dr["payment_method"].ToString());
@@ -824,7 +824,7 @@ namespace orderprinter
                                 cash_amount += Convert.ToDouble(dr["amount"]);
                                 cash_tips += Convert.ToDouble(dr["tips"]);
                             }
-                            if (t1 == type[1])//delievery
+                            if (order_type == type[1])//delievery
                             {
                                 per_amount_all += Convert.ToDouble(dr["dcharge"]);
                             }
@@ -839,12 +839,12 @@ namespace orderprinter
                     total_rowsnum += rowsnum; total_amount += per_amount;
                     e.Graphics.DrawLine(Pens.Black, 0, yPos + 5, CNN.intPrintAreaWidth, yPos + 5);
                     yPos += yintv;
-                    string a2 = rowsnum.ToString();
-                    string a3 = CNN.StringFormat(per_amount, "0.00");
+                    string rowsnumstr = rowsnum.ToString();
+                    string per_amountstr = CNN.StringFormat(per_amount, "0.00");
                     printLine2e(g, type[j1] + " Item(s):", fnt, x, yPos);
-                    printLine2e(g, a2, fnt, CNN.intPrintAreaWidth - a2.Length * 5 - 10, ref yPos, false);
+                    printLine2e(g, rowsnumstr, fnt, CNN.intPrintAreaWidth - rowsnumstr.Length * 5 - 10, ref yPos, false);
                     printLine2e(g, type[j1] + " Total:", fnt, x, yPos);
-                    printLine2e(g, a3, fnt, CNN.intPrintAreaWidth - a3.Length * 5 - 10, ref yPos, false);
+                    printLine2e(g, per_amountstr, fnt, CNN.intPrintAreaWidth - per_amountstr.Length * 5 - 10, ref yPos, false);
                     e.Graphics.DrawLine(Pens.Black, 0, yPos + 5, CNN.intPrintAreaWidth, yPos + 5);
                     yPos += yintv;
 
@@ -1019,7 +1019,7 @@ namespace orderprinter
 
         private void TestDocPrintPage(object sender, PrintPageEventArgs e)
         {
-            string sss = ((PrintDocument)sender).PrinterSettings.PrinterName;
+            string printerName = ((PrintDocument)sender).PrinterSettings.PrinterName;
             StringFormat fmt = new StringFormat(StringFormatFlags.LineLimit);            
             FontStyle fs = FontStyle.Bold;
             int printFontSize = 18;
@@ -1033,7 +1033,7 @@ namespace orderprinter
             printFontSize = 10;
             f.Dispose();
             f = new Font("Consolas", printFontSize, fs);
-            e.Graphics.DrawString("打印机名:" + sss, f, Brushes.Black, x, y);
+            e.Graphics.DrawString("打印机名:" + printerName, f, Brushes.Black, x, y);
             y += f.GetHeight(e.Graphics);
             e.Graphics.DrawString(" ", f, Brushes.Black, x, y); //空行
             y += f.GetHeight(e.Graphics);
