@@ -249,7 +249,7 @@ namespace orderprinter
                 {
                     printLine2e(g, "(" + rinstruction + ")", CustInfoFont, x, ref yPos,false);
                     if (CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont) > CNN.intPrintAreaWidth)//换行
-                        yPos += CustInfoFont.Height - 10;
+                        yPos += CustInfoFont.Height - yintv;
                 } 
             }else 
             {
@@ -268,7 +268,7 @@ namespace orderprinter
                     int strWidth = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
                     if (strWidth > CNN.intPrintAreaWidth)//换行
                     {                        
-                        yPos += strWidth / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
+                        yPos += strWidth / CNN.intPrintAreaWidth * CustInfoFont.Height - yintv;
                     }
                 } 
             }
@@ -321,7 +321,7 @@ namespace orderprinter
                         printLine2e(g, itemLine, menuFont, x, yPos);
                         printLine2e(g, price, menuFont, x + CNN.intPrintAreaWidth - product_final_price.Length * 5 - 15, ref yPos, false);
                         if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
-                            yPos += menuFont.Height - 10; //当价格较长时会另外一行
+                            yPos += menuFont.Height - yintv; //当价格较长时会另外一行
                      }
                 }
                 else if (document_language == "1")
@@ -336,7 +336,7 @@ namespace orderprinter
                     yPos += yintv - 8;
                     printLine2e(g, itemLine, menuFont, x, ref yPos,false);
                     if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
-                        yPos += menuFont.Height - 10; //当价格较长时会另外一行 
+                        yPos += menuFont.Height - yintv; //当价格较长时会另外一行 
                 }
                 //符合条件则打印该产品的属性
                 if (attribs.Length > 0)
@@ -572,7 +572,7 @@ namespace orderprinter
                 {
                     printLine2e(g, "(" + rinstruction + ")", CustInfoFont, x, ref yPos, false);
                     if (CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont) > CNN.intPrintAreaWidth)//换行
-                        yPos += CustInfoFont.Height - 10;
+                        yPos += CustInfoFont.Height - yintv;
                 }
             }
             else if (CNN.KitchenPrintCustInfo == "1")
@@ -591,7 +591,7 @@ namespace orderprinter
                     int strWidth = CNN.getGrapStrSize(e.Graphics, "(" + rinstruction + ")", CustInfoFont);
                     if (strWidth > CNN.intPrintAreaWidth)//换行
                     {                       
-                        yPos += strWidth / CNN.intPrintAreaWidth * CustInfoFont.Height - 10;
+                        yPos += strWidth / CNN.intPrintAreaWidth * CustInfoFont.Height - yintv;
                     }
                 }
             }
@@ -645,7 +645,7 @@ namespace orderprinter
                         printLine2e(g, itemLine, menuFont, x, ref yPos,false);
                     }
                     if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
-                        yPos += menuFont.Height - 10;//换行
+                        yPos += menuFont.Height - yintv;//换行
                 }
                 else if (document_language == "1")
                 {//1双语
@@ -672,7 +672,7 @@ namespace orderprinter
                     yPos += yintv - 8;
                     printLine2e(g, itemLine, menuFont, x, ref yPos, false);
                     if (CNN.getGrapStrSize(e.Graphics, itemLine, menuFont) > CNN.intPrintAreaWidth) 
-                        yPos += menuFont.Height - 10; //当价格较长时会另外一行
+                        yPos += menuFont.Height - yintv; //当价格较长时会另外一行
                 }
 
                 //符合条件则打印该产品的属性
