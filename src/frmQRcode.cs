@@ -22,9 +22,9 @@ namespace orderprinter
         /// </summary>
         private void getQRcode()
         {
-            string eventid = textBox1.Text.Trim();
+            string tableid = textBox1.Text.Trim();
             string strURL = CNN.website + "/" + CNN.subdir + "/list.php?name=" + CNN.UserName;
-            if (eventid.Length > 0) strURL = CNN.website + "/" + CNN.subdir + "/list.php?name=" + CNN.UserName + "&tid=" + Uri.EscapeDataString(eventid);
+            if (tableid.Length > 0) strURL = CNN.website + "/" + CNN.subdir + "/list.php?name=" + CNN.UserName + "&tid=" + Uri.EscapeDataString(tableid);
             Image imgQR = CNN.GetQRCodeBmp(strURL);
             string pt = "Pickup";
             if (textBox1.Text.Trim().Length > 0) pt = "Table:" + textBox1.Text.Trim();
@@ -32,20 +32,20 @@ namespace orderprinter
             // 设置字体 
             Font font = new Font("Arial Black", 7.5f, FontStyle.Regular);
             // 根据字体在图片上定位 X Y  
-            Graphics e = Graphics.FromImage(imgQR);
-            e.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
+            Graphics g = Graphics.FromImage(imgQR);
+            g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;
             // The label sits on a white band centred on the image, half the image wide and one
             // font line high. For a 200-pixel image and a 15-pixel font: x 50, y 92, width 100.
-            Rectangle draw_rec = new Rectangle(Convert.ToInt32(imgQR.Width / 4), Convert.ToInt32((imgQR.Height - font.Height) / 2)
-                                         , Convert.ToInt32(imgQR.Width / 2), Convert.ToInt32(font.Height));
+            Rectangle draw_rec = new Rectangle(imgQR.Width / 4, (imgQR.Height - font.Height) / 2
+                                         , imgQR.Width / 2, font.Height);
             // 设置画笔颜色  
             Brush brush = Brushes.Black;
             // 创建 String对象， 在图片上填充文字  
-            e.FillRectangle(Brushes.White, draw_rec);
-            e.DrawString(pt, font, brush, draw_rec, sf);
-            e.Dispose();
+            g.FillRectangle(Brushes.White, draw_rec);
+            g.DrawString(pt, font, brush, draw_rec, sf);
+            g.Dispose();
             font.Dispose();
             sf.Dispose();
 
