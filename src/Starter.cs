@@ -162,10 +162,10 @@ namespace orderprinter
             {
                 // Same payload shape as "c`": at least two '|'-separated pieces, and the first is
                 // the printer id for the test page.
-                string[] sattid = GeckoBrowser.DocumentTitle.Replace("n`", "").Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                if (sattid.Length > 1)
+                string[] sidattid = GeckoBrowser.DocumentTitle.Replace("n`", "").Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                if (sidattid.Length > 1)
                 {
-                    string sid = sattid[0];
+                    string sid = sidattid[0];
                     if (sid != "")
                     {
                         PrintImplement mPrint = new PrintImplement();
