@@ -30,19 +30,19 @@ namespace orderprinter
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Starter));
-            this.palBrower = new System.Windows.Forms.Panel();
+            this.palBrowser = new System.Windows.Forms.Panel();
             this.timer1 = new System.Windows.Forms.Timer(this.components);
             this.label1 = new System.Windows.Forms.Label();
             this.palOrder = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
-            // palBrower
+            // palBrowser
             // 
-            this.palBrower.Location = new System.Drawing.Point(12, 12);
-            this.palBrower.Name = "palBrower";
-            this.palBrower.Size = new System.Drawing.Size(1, 1);
-            this.palBrower.TabIndex = 56;
-            this.palBrower.Visible = false;
+            this.palBrowser.Location = new System.Drawing.Point(12, 12);
+            this.palBrowser.Name = "palBrowser";
+            this.palBrowser.Size = new System.Drawing.Size(1, 1);
+            this.palBrowser.TabIndex = 56;
+            this.palBrowser.Visible = false;
             // 
             // timer1
             // 
@@ -79,7 +79,7 @@ namespace orderprinter
             this.ControlBox = false;
             this.Controls.Add(this.palOrder);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.palBrower);
+            this.Controls.Add(this.palBrowser);
             this.Name = "Starter";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Load += new System.EventHandler(this.Starter_Load);
@@ -90,7 +90,7 @@ namespace orderprinter
 
         #endregion
 
-        private System.Windows.Forms.Panel palBrower;
+        private System.Windows.Forms.Panel palBrowser;
         private System.Windows.Forms.Timer timer1;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Panel palOrder;

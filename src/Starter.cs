@@ -270,7 +270,7 @@ namespace orderprinter
                 this.Height = 330;
 
             }
-            palBrower.Visible = true;
+            palBrowser.Visible = true;
             label1.Visible = false;
         }
 
@@ -282,7 +282,7 @@ namespace orderprinter
             GeckoOrder.DocumentTitleChanged -= new EventHandler(GeckoOrder_DocumentTitleChanged);
             GeckoOrder.DocumentTitleChanged += new EventHandler(GeckoOrder_DocumentTitleChanged);
             palOrder.Visible = true;
-            palBrower.Visible = false;
+            palBrowser.Visible = false;
             this.ControlBox = true;
             palOrder.Top = 0;
             palOrder.Left = 0;
@@ -299,13 +299,13 @@ namespace orderprinter
             if (GeckoOrder.DocumentTitle.Length >= 2 && GeckoOrder.DocumentTitle.Substring(0, 2) == "m`")
             {
                 palOrder.Visible = false;
-                palBrower.Visible = true;
+                palBrowser.Visible = true;
                 GeckoOrder.Dispose();
             }
         }
 
         /// <summary>
-        /// Runs every 400 ms. Each tick fits palBrower to the form unless the form is minimized.
+        /// Runs every 400 ms. Each tick fits palBrowser to the form unless the form is minimized.
         /// The first tick also does the one-time startup, and begin is set before that startup so
         /// later ticks skip it.
         /// </summary>
@@ -313,10 +313,10 @@ namespace orderprinter
         {
             if (this.WindowState != FormWindowState.Minimized)
             {
-                palBrower.Top = 0;
-                palBrower.Left = 0;
-                palBrower.Width = this.Width - 7;
-                palBrower.Height = this.Height;
+                palBrowser.Top = 0;
+                palBrowser.Left = 0;
+                palBrowser.Width = this.Width - 7;
+                palBrowser.Height = this.Height;
             }
 
             if (begin == false)
@@ -332,7 +332,7 @@ namespace orderprinter
                 Xpcom.Initialize(xulPath);
 
                 GeckoBrowser = new Gecko.GeckoWebBrowser();
-                this.GeckoBrowser.Parent = this.palBrower;
+                this.GeckoBrowser.Parent = this.palBrowser;
                 this.GeckoBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
                 this.GeckoBrowser.Location = new System.Drawing.Point(0, 0);
                 this.GeckoBrowser.Size = new System.Drawing.Size(804, 653);

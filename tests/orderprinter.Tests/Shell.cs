@@ -54,7 +54,7 @@ namespace orderprinter.Tests
 
         public Control Label { get { return Starter.Controls["label1"]; } }
 
-        public Control Pages { get { return Starter.Controls["palBrower"]; } }
+        public Control Pages { get { return Starter.Controls["palBrowser"]; } }
 
         public GeckoWebBrowser Browser { get { return (GeckoWebBrowser)Pages.Controls[0]; } }
 
